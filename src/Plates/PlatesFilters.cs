@@ -139,7 +139,7 @@ namespace Plates
         {
             // Only inserts are held back, and only until the visitor declines an account for this
             // session.
-            if ((bool)Storage.GetSession(NoAccountKey) || (string)eo.keys["transact"] != "insert")
+            if (Storage.GetSession(NoAccountKey) is true || (string)eo.keys["transact"] != "insert")
             {
                 SqlThings.RawLocalTransactEw(e, eo);
             }

@@ -345,7 +345,7 @@ xmlns:dc='http://purl.org/dc/elements/1.1/' xmlns:cc='http://creativecommons.org
         });
         new Await().WaitDx(
             delegate() { //require jqueryui to be loaded
-                return (bool)Script.Literal("window.jQuery && window.jQuery.ui");
+                return (bool)Script.Literal("!!(window.jQuery && window.jQuery.ui)");
             }).AddDl(delegate(Await aw) {//LOAD MYSELF SO THAT I CAN CREATE MY BUCKETS WITH THE RIGHT TYPES (topics)
                 LoadOrCreateAw(aw, typeof(TableTop), "#TableTop", StaticTopic);
             }).AddDx(delegate(Await aw) {//SET-UP MY BUCKET

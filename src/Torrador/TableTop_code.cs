@@ -67,7 +67,7 @@ namespace Torrador
                     bool punct = ".!?:;".IndexOf(last) >= 0;
                     // Lines with no closing punctuation get a period; Trim drops the trailing
                     // spaces.
-                    var tWords = (List<string>)(object)(line + (punct ? "  " : ".  ")).Trim().Split(" ");
+                    var tWords = new List<string>((line + (punct ? "  " : ".  ")).Trim().Split(" "));
                     var tlen = tWords.Count;
                     int pos = 0;
 
@@ -80,7 +80,7 @@ namespace Torrador
                         var lineWords = tWords.Extract(pos);
                         pos += DrawTextAlongArc(lineWords, ctx, arcOptions);
                         // Only the last line's fraction is left here when the pass ends.
-                        pctDone = pos/tlen;
+                        pctDone = (double)pos/tlen;
                         if (pos >= tlen) break;
                         // cy is never reset, so each arc and each following line sits one
                         // lineHeight lower; drawing stops once the circle's top passes bottom.
@@ -135,7 +135,7 @@ namespace Torrador
             if (Script.IsUndefined(opt.line)) opt.line = 0;
             if (Script.IsUndefined(opt.lineHeight)) opt.lineHeight = 0;
             // stAngle is set only on the first call, and lines wrap back to it.
-            if (Script.IsUndefined(opt.stAngle)) opt.stAngle = opt.angle;
+            if (opt.stAngle == 0) opt.stAngle = opt.angle;
             if (Script.IsUndefined(opt.rightAngle)) opt.rightAngle = 0;
             double endAngle = opt.angle;
             opt.prefixAngle = 0;
@@ -232,7 +232,7 @@ namespace Torrador
                 wel.Html(letterHtml);
                 int wrecw = wel.GetWidth();
                 
-                wordDegs[n] = wrecw*360/(2*Math.PI*opt.radius);
+                wordDegs.Add(wrecw*360/(2*Math.PI*opt.radius));
                 degrees += wordDegs[n];
             }
             // Stops before any letter of a word that would not fit. Only whole earlier words
@@ -303,8 +303,8 @@ namespace Torrador
     [ScriptName("Object"), Imported, IgnoreNamespace]
     public class TextArcOptions
     {
-        public extern TextArcOptions();
-        public extern TextArcOptions(params Object[] nameValuePairs);
+        public TextArcOptions() {}
+        public TextArcOptions(params Object[] nameValuePairs) { Script.SetFields(this, nameValuePairs); }
         public Double angle, rightAngle;
         public String backColor;
         public int cx;
@@ -345,6 +345,7 @@ namespace Torrador
                 PnxBaseMain.Load();
                 PnxSite.InstallUserEvents();
                 DesktopEl = jQuery.FromHtml(@"<div id='TableTop'/>").PrependTo("#Plates");
+                NewFruit.Button().AppendTo("#Input");
 
                 (new Await()).AddAw(TableTop.LoadInstanceAw).AddDx(
                     delegate(Await aw)

@@ -351,7 +351,7 @@ namespace ZendeNex
         }
 
         [AlternateSignature]
-        protected extern UnitTest EndSet();
+        protected UnitTest EndSet() { return EndSet(null); }
 
 
 

@@ -1,0 +1,4 @@
+// Fruit.cs imports this namespace; nothing of it is called.
+namespace DotNet
+{
+}

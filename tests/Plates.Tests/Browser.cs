@@ -1,0 +1,90 @@
+using System.Diagnostics;
+using System.Net;
+using System.Net.Sockets;
+using OpenQA.Selenium;
+using OpenQA.Selenium.Chrome;
+using OpenQA.Selenium.Support.UI;
+using Xunit;
+
+namespace Plates.Tests;
+
+/// <summary>The stand-in server on a free loopback port with a fresh data folder.</summary>
+public sealed class Server : IDisposable
+{
+    public static readonly string Root = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../.."));
+    public readonly string Data = Directory.CreateTempSubdirectory("plates-data").FullName;
+    public readonly string Url;
+    private readonly Process _process;
+
+    public Server()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        Url = $"http://127.0.0.1:{port}";
+        _process = Process.Start(new ProcessStartInfo("dotnet",
+            $"\"{Root}/stubs/Server/bin/Debug/net10.0/Plates.Server.dll\" --Root=\"{Root}\" --Data=\"{Data}\" --Port={port}")
+            { RedirectStandardOutput = true, RedirectStandardError = true });
+        using var http = new HttpClient();
+        for (var i = 0; i < 100; i++)
+        {
+            try
+            {
+                if (http.GetAsync(Url).Result.IsSuccessStatusCode)
+                    return;
+            }
+            catch (AggregateException) { }
+            Thread.Sleep(100);
+        }
+        throw new Exception("the stand-in server did not start");
+    }
+
+    public string Records => File.Exists(Path.Combine(Data, "records.json")) ? File.ReadAllText(Path.Combine(Data, "records.json")) : "";
+
+    public void Dispose()
+    {
+        _process.Kill(true);
+        Directory.Delete(Data, true);
+    }
+}
+
+[CollectionDefinition("server")]
+public class ServerCollection : ICollectionFixture<Server> { }
+
+/// <summary>A fresh headless Debian chromium: its own cookies and session storage.</summary>
+public sealed class Browser : IDisposable
+{
+    public readonly ChromeDriver Driver;
+    private readonly Server _server;
+
+    public Browser(Server server)
+    {
+        _server = server;
+        var options = new ChromeOptions { BinaryLocation = "/usr/bin/chromium" };
+        options.AddArguments("--headless", "--no-sandbox", "--disable-gpu", "--disable-background-networking",
+            "--disable-component-update", "--disable-sync", "--no-first-run", "--window-size=1280,1400");
+        options.SetLoggingPreference(LogType.Browser, LogLevel.All);
+        Driver = new ChromeDriver(ChromeDriverService.CreateDefaultService("/usr/bin", "chromedriver"), options);
+    }
+
+    public Browser Open(string page = "/")
+    {
+        Driver.Navigate().GoToUrl(_server.Url + page);
+        return this;
+    }
+
+    public T Wait<T>(Func<IWebDriver, T> until, int seconds = 30)
+    {
+        return new WebDriverWait(Driver, TimeSpan.FromSeconds(seconds)).Until(until);
+    }
+
+    public IWebElement Find(string css) => Wait(d => d.FindElements(By.CssSelector(css)).FirstOrDefault(e => e.Displayed));
+
+    public IReadOnlyCollection<IWebElement> All(string css) => Driver.FindElements(By.CssSelector(css));
+
+    public List<string> Errors => Driver.Manage().Logs.GetLog(LogType.Browser)
+        .Where(e => e.Level >= LogLevel.Warning).Select(e => e.Message).ToList();
+
+    public void Dispose() => Driver.Quit();
+}
