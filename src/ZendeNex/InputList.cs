@@ -21,12 +21,18 @@ namespace ZendeNex
     /// </summary>
     public class InputList
     {
+        private const string Css = @"
+.InputList textarea { width: 100%; height: 100%; box-sizing: border-box; border: none; resize: none;
+    padding: 6px 60px 6px 8px; font: inherit; background: transparent; }
+";
+
         public List<string> Lines = new List<string>();
         protected jQueryObject Element;
         protected jQueryObject Box;
 
         public void AppendTo(jQueryObject element, InputListOptions options)
         {
+            MyCss.AddStyleOnce(typeof(InputList).FullName, Css);
             Element = element;
             Box = jQuery.FromHtml("<div class='InputList'><textarea></textarea></div>").AppendTo(element);
             Box.Find("textarea").Attribute("placeholder", options.prompt).On("keydown", delegate(jQueryEvent e) {
