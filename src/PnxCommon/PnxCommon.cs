@@ -11,6 +11,8 @@ namespace PnxCommon
 .Spinner1 { width: 32px; height: 32px; margin: 8px auto; border: 4px solid rgba(160,196,132,.3);
     border-top-color: #A0C484; border-radius: 50%; animation: Spinner1 800ms linear infinite; }
 @keyframes Spinner1 { to { transform: rotate(360deg); } }
+.ToolbarSpinner { position: fixed; top: 4px; right: 4px; margin: 0; }
+.SurfaceSpinner { position: fixed; top: 45%; left: 50%; width: 64px; height: 64px; margin: 0 0 0 -32px; z-index: 9500; }
 ";
 
         public static jQueryObject Spinner1()

@@ -220,7 +220,7 @@ namespace ZendeNex
             var dom = thing.Materialize();
             thing.OnScreen = thing.OnScreen ?? new OnScreen();
             El = jQuery.FromHtml("<div class='BucketItem'/>").Attribute("data-item", Id).Append(dom)
-                .CSS(new Dictionary("top", thing.OnScreen.top, "left", thing.OnScreen.left));
+                .CSS(new Dictionary("position", "absolute", "top", thing.OnScreen.top, "left", thing.OnScreen.left));
             if (thing.OnScreen.css != null)
                 El.CSS((Dictionary)thing.OnScreen.css);
             El.Draggable(new Dictionary("revert", "invalid", "stack", ".BucketItem"));

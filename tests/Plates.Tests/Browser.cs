@@ -88,3 +88,41 @@ public sealed class Browser : IDisposable
 
     public void Dispose() => Driver.Quit();
 }
+
+public static class Visitor
+{
+    /// <summary>Types a line into the open input and presses Enter.</summary>
+    public static void Type(this Browser b, string line) => b.Find("#Input .InputList textarea").SendKeys(line + Keys.Enter);
+
+    public static List<string> Fruits(this Browser b, string bucket) =>
+        b.All(bucket + " .BucketItem").Select(e => e.Text).ToList();
+
+    public static void SignIn(this Browser b, string name)
+    {
+        b.Find("#PxLogin input[name=name]").SendKeys(name);
+        b.Find("#PxLogin input[name=email]").SendKeys(name + "@example.com");
+        b.Find("#PxLogin .PxSignIn").Click();
+    }
+
+    public static void Click(this Browser b, string css, string text) =>
+        b.Wait(d => d.FindElements(By.CssSelector(css)).FirstOrDefault(e => e.Displayed && e.Text == text)).Click();
+
+    public static string BrowserCopy(this Browser b) =>
+        (string)b.Driver.ExecuteScript("return sessionStorage.getItem('/Pnx/TableTop')");
+}
+
+public static class Fruit
+{
+    /// <summary>Waits until bucket shows exactly these fruits, in this order.</summary>
+    public static void Shows(this Browser b, string bucket, params string[] fruits)
+    {
+        try
+        {
+            b.Wait(d => b.Fruits(bucket).SequenceEqual(fruits));
+        }
+        catch (WebDriverTimeoutException)
+        {
+            Assert.Equal(fruits, b.Fruits(bucket));
+        }
+    }
+}
