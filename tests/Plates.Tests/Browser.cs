@@ -126,3 +126,14 @@ public static class Fruit
         }
     }
 }
+
+public static class Mouse
+{
+    /// <summary>Drags the fruit with this text onto the bucket with the mouse.</summary>
+    public static void Drag(this Browser b, string fruit, string bucket)
+    {
+        var item = b.Wait(d => d.FindElements(By.CssSelector(".BucketItem")).FirstOrDefault(e => e.Text == fruit));
+        new OpenQA.Selenium.Interactions.Actions(b.Driver).ClickAndHold(item).MoveByOffset(5, 5)
+            .MoveToElement(b.Find(bucket), 0, 40).MoveByOffset(2, 2).Release().Perform();
+    }
+}
