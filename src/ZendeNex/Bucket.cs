@@ -52,7 +52,7 @@ namespace ZendeNex
         public virtual Bucket Create()
         {
             MyCss.AddStyleOnce(typeof(Bucket).FullName, Css);
-            _BucketOuter = jQuery.FromHtml("<div class='BucketOuter'><div class='BucketHead'/></div>").AppendTo(PageSelector);
+            _BucketOuter = jQuery.FromHtml("<div class='BucketOuter'><div class='BucketHead'></div></div>").AppendTo(PageSelector);
             if (MyTitle != null)
                 _BucketOuter.Find(".BucketHead").Append(jQuery.FromHtml("<label class='BucketTitle'/>").Append(MyTitle));
             if (!String.IsNullOrEmpty(MyMore))

@@ -22,7 +22,7 @@ namespace ZendeNex
         private static void Show(PopOptions po, bool cancel, Action<bool> answer)
         {
             MyCss.AddStyleOnce(typeof(Pop).FullName, Css);
-            var box = jQuery.FromHtml("<div class='Pop'><div class='PopMsg'/><div class='PopButtons'/></div>").AppendTo("body");
+            var box = jQuery.FromHtml("<div class='Pop'><div class='PopMsg'></div><div class='PopButtons'></div></div>").AppendTo("body");
             box.Find(".PopMsg").Append(po.Msg);
             jQuery.FromHtml("<button class='PopOk'/>").Append(po.OkFace).AppendTo(box.Find(".PopButtons")).Click(delegate {
                 box.Remove();

@@ -6,7 +6,7 @@ namespace Plates.Tests;
 [Collection("server")]
 public class DragTests(Server server)
 {
-    private Browser SignedInWithFruits(string name, params string[] fruits)
+    public static Browser SignedInWithFruits(Server server, string name, params string[] fruits)
     {
         var b = PlatesPageTests.Loaded(new Browser(server));
         b.Click("a.login", "login");
@@ -25,7 +25,7 @@ public class DragTests(Server server)
     [Fact]
     public void FruitsDraggedOntoPlatesStayThereAfterAReload()
     {
-        using var b = SignedInWithFruits("Dan", "figs", "kiwis", "limes");
+        using var b = SignedInWithFruits(server, "Dan", "figs", "kiwis", "limes");
         b.Drag("figs", "#Plate1");
         b.Shows("#Plate1", "figs");
         b.Drag("kiwis", "#Plate1");
@@ -49,7 +49,7 @@ public class DragTests(Server server)
     [Fact]
     public void TheTrashEmptiesItselfAndSaves()
     {
-        using var b = SignedInWithFruits("Eve", "dates", "plums");
+        using var b = SignedInWithFruits(server, "Eve", "dates", "plums");
         b.Drag("dates", "#Plate1");
         b.Shows("#Plate1", "dates");
         b.Drag("dates", "#Trash");
