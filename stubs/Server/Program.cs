@@ -2,8 +2,8 @@
 // libraries on 127.0.0.1; keeps each user's records by topic in memory and in records.json in the
 // data folder; refuses writes from a visitor who is not signed in with a login error; signs a user
 // in by name and e-mail with no password; "sends" mail by writing it into the outbox folder; and
-// records pings in pings.log. Settings: --Port, --Data (the data folder), --Root (the checkout, by
-// default the one that it was built in).
+// records pings in pings.log. Settings: --Port, --Data (the data folder, from the checkout), --Root
+// (the checkout, by default the one that it was built in).
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using Microsoft.Extensions.FileProviders;
@@ -12,7 +12,7 @@ var builder = WebApplication.CreateBuilder(args);
 builder.Logging.SetMinimumLevel(LogLevel.Warning);
 var config = builder.Configuration;
 var root = Path.GetFullPath(config["Root"] ?? Path.Combine(AppContext.BaseDirectory, "../../../../.."));
-var data = Path.GetFullPath(config["Data"] ?? Path.Combine(root, "data"));
+var data = Path.GetFullPath(config["Data"] ?? "data", root);
 var port = config["Port"] ?? "5080";
 Directory.CreateDirectory(Path.Combine(data, "outbox"));
 var app = builder.Build();
