@@ -19,20 +19,23 @@ namespace ZendeNex
         public static async void PostAw(Await awp, string path, Dictionary data)
         {
             _sessionLock++;
+            Dictionary result;
             try
             {
                 _http = _http ?? new HttpClient { BaseAddress = new Uri((string)Script.Literal("location.origin")) };
                 var json = JsonConvert.SerializeObject((System.Collections.Generic.Dictionary<string, object>)data, Storage.Json);
                 var answer = await _http.PostAsync(path, new StringContent(json, Encoding.UTF8, "application/json"));
                 var text = await answer.Content.ReadAsStringAsync();
-                _sessionLock--;
-                awp.Done((Dictionary)JsonConvert.DeserializeObject<System.Collections.Generic.Dictionary<string, object>>(text, Storage.Json));
+                result = (Dictionary)JsonConvert.DeserializeObject<System.Collections.Generic.Dictionary<string, object>>(text, Storage.Json);
             }
             catch (Exception ex)
             {
                 _sessionLock--;
                 awp.ThrowEx(ex);
+                return;
             }
+            _sessionLock--;
+            awp.Done(result);
         }
 
         public static void WaitSessionLockAw(Await awp)
