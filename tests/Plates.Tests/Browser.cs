@@ -76,10 +76,22 @@ public sealed class Browser : IDisposable
 
     public T Wait<T>(Func<IWebDriver, T> until, int seconds = 30)
     {
-        return new WebDriverWait(Driver, TimeSpan.FromSeconds(seconds)).Until(until);
+        var wait = new WebDriverWait(Driver, TimeSpan.FromSeconds(seconds));
+        // An element may be replaced while it is looked at; the next look finds the new one.
+        wait.IgnoreExceptionTypes(typeof(StaleElementReferenceException), typeof(UnknownErrorException));
+        return wait.Until(until);
     }
 
     public IWebElement Find(string css) => Wait(d => d.FindElements(By.CssSelector(css)).FirstOrDefault(e => e.Displayed));
+
+    /// <summary>Does act to the first shown element that css selects, once it is there.</summary>
+    public void Act(string css, Action<IWebElement> act) => Wait(d =>
+    {
+        var e = d.FindElements(By.CssSelector(css)).FirstOrDefault(e => e.Displayed);
+        if (e != null)
+            act(e);
+        return e != null;
+    });
 
     public IReadOnlyCollection<IWebElement> All(string css) => Driver.FindElements(By.CssSelector(css));
 
@@ -92,20 +104,24 @@ public sealed class Browser : IDisposable
 public static class Visitor
 {
     /// <summary>Types a line into the open input and presses Enter.</summary>
-    public static void Type(this Browser b, string line) => b.Find("#Input .InputList textarea").SendKeys(line + Keys.Enter);
+    public static void Type(this Browser b, string line) => b.Act("#Input .InputList textarea", e => e.SendKeys(line + Keys.Enter));
 
     public static List<string> Fruits(this Browser b, string bucket) =>
         b.All(bucket + " .BucketItem").Select(e => e.Text).ToList();
 
     public static void SignIn(this Browser b, string name)
     {
-        b.Find("#PxLogin input[name=name]").SendKeys(name);
-        b.Find("#PxLogin input[name=email]").SendKeys(name + "@example.com");
-        b.Find("#PxLogin .PxSignIn").Click();
+        b.Act("#PxLogin input[name=name]", e => e.SendKeys(name));
+        b.Act("#PxLogin input[name=email]", e => e.SendKeys(name + "@example.com"));
+        b.Act("#PxLogin .PxSignIn", e => e.Click());
     }
 
-    public static void Click(this Browser b, string css, string text) =>
-        b.Wait(d => d.FindElements(By.CssSelector(css)).FirstOrDefault(e => e.Displayed && e.Text == text)).Click();
+    public static void Click(this Browser b, string css, string text) => b.Wait(d =>
+    {
+        var e = d.FindElements(By.CssSelector(css)).FirstOrDefault(e => e.Displayed && e.Text == text);
+        e?.Click();
+        return e != null;
+    });
 
     public static string BrowserCopy(this Browser b) =>
         (string)b.Driver.ExecuteScript("return sessionStorage.getItem('/Pnx/TableTop')");
