@@ -60,13 +60,7 @@ public class FruitTests(Server server)
     /// </summary>
     private static Browser TwoTables(Server server, string name)
     {
-        var b = PlatesPageTests.Loaded(new Browser(server));
-        b.Click("a.login", "login");
-        b.SignIn(name);
-        b.Wait(d => d.FindElements(By.CssSelector("a.logout")).Any(e => e.Displayed));
-        PlatesPageTests.Loaded(b);
-        b.Type("server fruit");
-        b.Wait(d => server.Records.Contains("server fruit"));
+        var b = DragTests.SignedInWithFruits(server, name, "server fruit");
         b.Click("a.logout", "logout");
         b.Wait(d => d.FindElements(By.CssSelector("a.login")).Any(e => e.Displayed));
         PlatesPageTests.Loaded(b);
