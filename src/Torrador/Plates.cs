@@ -28,6 +28,7 @@ namespace Torrador
             // half detaches the save. Trigger runs those handlers synchronously before it returns.
             // The plate is not emptied first, so its items are part of what gets saved.
             jQuery.Document.Trigger("AppSaveAll.PnxBase");
+            awp.Done();
         }
 
         public override Bucket Create()
@@ -285,6 +286,7 @@ namespace Torrador
                     jQuery.Select(".BucketItem").RemoveClass("aniInnerCircle");
                 }, 1000);
             }, 600);
+            awp.Done();
         }
 
     }

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Html;
 using System.Html.Media.Graphics;
 using jQueryApi;
 using PnxBase;
@@ -8,8 +10,9 @@ using ZendeNex;
 namespace Torrador
 {
     /// <summary>
-    /// In-page tests of the public calls that the Plates page does not reach: WriteFruit.Write and
-    /// UnitTest.DeleteTestsAw. They run on a page with a #PlatesUnitTests element.
+    /// In-page tests of the public calls that the Plates page does not reach: WriteFruit.Write,
+    /// UnitTest.DeleteTestsAw and a target's SaveAw whose caller waits. They run on a page with a
+    /// #PlatesUnitTests element.
     /// </summary>
     public class PlatesUnitTests : UnitTest
     {
@@ -25,6 +28,7 @@ namespace Torrador
         {
             Initialize(jQuery.Select("#PlatesUnitTests"));
             AddTest(TestWriteFruit);
+            AddTest(TestSaveAw);
             AddTest(TestDeleteTests);
             RunTests();
         }
@@ -40,26 +44,49 @@ namespace Torrador
 
         public void TestWriteFruit()
         {
-            Fruit small = null, large = null;
-            var last = -1;
+            Fruit small = null, large = null, huge = null, mono = null;
+            string last = null;
             var since = 0;
             BeginSet("Test WriteFruit");
             NewTest("Write draws smaller until a long text fits");
             TstDx(delegate(Await aw) {
                 small = Write("Short", "figs");
                 large = Write("Long", "plums and pears and apples and cherries and melons", "and a second line of many more words");
+                huge = Write("Huge", String.Join(" ", Enumerable.Repeat("plums", 200)), "figs");
             });
-            // Done once the long text's size has stood still for a second.
+            // Done once the long texts' sizes have stood still for a second.
             WaitDx(delegate {
-                if (large.FontSize != last)
+                if (large.FontSize + " " + huge.FontSize != last)
                 {
-                    last = large.FontSize;
+                    last = large.FontSize + " " + huge.FontSize;
                     since = Date.Now.GetTime();
                 }
                 return Date.Now.GetTime() - since > 1000;
             });
             VerIf(delegate(Await aw) { return small.FontSize == 60; }, "a short text keeps the first size");
             VerIf(delegate(Await aw) { return large.FontSize < small.FontSize; }, "a long text ends smaller");
+            VerIf(delegate(Await aw) { return huge.FontSize < 15; }, "a text of over 1000 characters shrinks on from the fixed size 15");
+            NewTest("Write spaces the letters in the canvas font, whatever the page font");
+            TstDx(delegate(Await aw) {
+                jQuery.FromObject(Document.Body).CSS(new Dictionary("font-family", "monospace"));
+                mono = Write("ShortMono", "figs");
+            });
+            WaitDx(delegate { return mono.FontSize > 0; });
+            VerIf(delegate(Await aw) {
+                return (bool)Script.Literal("document.getElementById('Short').toDataURL() == document.getElementById('ShortMono').toDataURL()");
+            }, "the same text draws the same on a page in another font");
+            TstDx(delegate(Await aw) { jQuery.FromObject(Document.Body).CSS(new Dictionary("font-family", "")); });
+            EndSet();
+        }
+
+        public void TestSaveAw()
+        {
+            BeginSet("Test SaveAw");
+            NewTest("A plate's and the done target's SaveAw let a waiting caller go on");
+            AddAw(new ChildBucket().SaveAw);
+            VerIf(delegate(Await aw) { return true; }, "the plate's save went on");
+            AddAw(new YattaBucket().SaveAw);
+            VerIf(delegate(Await aw) { return true; }, "the done target's save went on");
             EndSet();
         }
 

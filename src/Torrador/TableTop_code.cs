@@ -41,8 +41,8 @@ namespace Torrador
 
                 charCount = 0;
                 foreach (string line in lines) charCount += line.Length;
-                // Long texts jump straight to a small fixed size.
-                if (charCount > 1000)
+                // Long texts jump straight to a small fixed size, once, and shrink on from there.
+                if (charCount > 1000 && fontSize > 15)
                 {
                     fontSize = 15;
                     lineHeight = 19;
@@ -123,10 +123,10 @@ namespace Torrador
         public static int /*#of words done */
             DrawTextAlongArc(List<String> words, Ctx ctx, TextArcOptions opt)
         {
-            // A hidden span in the page font size measures each glyph's width; it is removed
+            // A hidden span in the canvas font and size measures each glyph's width; it is removed
             // before returning.
             var wel = jQuery.FromHtml("<span/>").
-                        CSS(new Dictionary("font-size", opt.fontSize,
+                        CSS(new Dictionary("font-family", opt.fontFamily, "font-size", opt.fontSize,
                             "line-height", opt.lineHeight
                         )).AppendTo(Document.Body);
             if (Script.IsUndefined(opt.pad)) opt.pad = 0;
