@@ -445,10 +445,10 @@ xmlns:dc='http://purl.org/dc/elements/1.1/' xmlns:cc='http://creativecommons.org
                             aw.Abort();
                         } else {
                             sm.content = "<ol>";
-                            // One <li> per item, in _BucketItems order. With items a and b the
-                            // body is <ol><li>a</li>\r\n<li>b</li>\r\n</ol>.
+                            // One <li> per item, its text escaped, in _BucketItems order. With
+                            // items a and b the body is <ol><li>a</li>\r\n<li>b</li>\r\n</ol>.
                             foreach (var me in Plate1._BucketItems) {
-                                sm.content += "<li>" + me.Value.Text + "</li>\r\n";
+                                sm.content += "<li>" + System.Net.WebUtility.HtmlEncode(me.Value.Text) + "</li>\r\n";
                             }
                             sm.content += "</ol>";
                             // Eye images are added hidden now and shown only after the mail is
