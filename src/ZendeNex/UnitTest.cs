@@ -153,7 +153,7 @@ namespace ZendeNex
             }
             catch
             {
-                sv = false;
+                sv = TestItem.Ic = false;
             }
             if (sv)
             {
