@@ -136,7 +136,7 @@ namespace Images {
         /// </summary>
         [PreserveCase]
         public const string ChinaPlate = @"
-<svg width='100%' height='135%' viewBox='0 0 720 288'
+<svg width='100%' height='100%' viewBox='0 0 720 288'
 xmlns:dc='http://purl.org/dc/elements/1.1/' xmlns:cc='http://creativecommons.org/ns#' xmlns:rdf='http://www.w3.org/1999/02/22-rdf-syntax-ns#' xmlns:svg='http://www.w3.org/2000/svg' xmlns='http://www.w3.org/2000/svg' xmlns:xlink='http://www.w3.org/1999/xlink' xmlns:sodipodi='http://sodipodi.sourceforge.net/DTD/sodipodi-0.dtd' xmlns:inkscape='http://www.inkscape.org/namespaces/inkscape' width='690' height='300' id='svg2' inkscape:label='Pozadí' version='1.1' inkscape:version='0.48.3.1 r9886' sodipodi:docname='plate_empty.svg'>
   <title id='title3776'>plate empty</title>
   <defs id='defs3'>
