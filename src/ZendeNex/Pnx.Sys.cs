@@ -12,7 +12,7 @@ namespace ZendeNex
     {
         public int height;
         public int width;
-        public abstract Ctx getContext(String theD);
+        public abstract Ctx getContext(String contextId);
     }
 
     public abstract class Grd
@@ -74,10 +74,7 @@ namespace ZendeNex
 
         public abstract void stroke();
 
-        /// <summary>
-        /// The browser reads this angle as radians despite the parameter name.
-        /// </summary>
-        public abstract void rotate(double deg);
+        public abstract void rotate(double radians);
 
         public abstract Grd createLinearGradient(double a, double b, double c, double d);
 
@@ -87,7 +84,7 @@ namespace ZendeNex
 
         public abstract void restore();
 
-        public abstract void clearRect(int a, int b, int c, int d);
+        public abstract void clearRect(int x, int y, int w, int h);
 
         public abstract void setTransform(int a, int b, int c, int d, int e, int f);
 

@@ -19,9 +19,9 @@ namespace System.Html.Media.Graphics
             height = Convert.ToInt32(Page.Get(_js, "height"));
         }
 
-        public override Ctx getContext(string theD)
+        public override Ctx getContext(string contextId)
         {
-            return new CanvasContext(this, Page.Context(_js, theD));
+            return new CanvasContext(this, Page.Context(_js, contextId));
         }
     }
 
@@ -88,8 +88,8 @@ namespace System.Html.Media.Graphics
         public override void fillRect(double x, double y, double w, double h) { Call("fillRect", x, y, w, h); }
         public override void fill() { Call("fill"); }
         public override void stroke() { Call("stroke"); }
-        public override void rotate(double deg) { Call("rotate", deg); }
-        public override void clearRect(int a, int b, int c, int d) { Call("clearRect", a, b, c, d); }
+        public override void rotate(double radians) { Call("rotate", radians); }
+        public override void clearRect(int x, int y, int w, int h) { Call("clearRect", x, y, w, h); }
         public override void setTransform(int a, int b, int c, int d, int e, int f) { Call("setTransform", a, b, c, d, e, f); }
         public override void translate(int dx, int dy) { Call("translate", dx, dy); }
         public override void fillText(string tx, int x, int y) { Call("fillText", tx, x, y); }
