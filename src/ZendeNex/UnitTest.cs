@@ -147,13 +147,13 @@ namespace ZendeNex
             bool sv;
             try
             {
-                // The result is kept in TestItem.Ic for VerifyEx; a predicate that throws counts
-                // as failed.
-                sv = TestItem.Ic = fn();
+                // The result is kept in TestItem.Verified for VerifyEx; a predicate that throws
+                // counts as failed.
+                sv = TestItem.Verified = fn();
             }
             catch
             {
-                sv = TestItem.Ic = false;
+                sv = TestItem.Verified = false;
             }
             if (sv)
             {
@@ -193,7 +193,7 @@ namespace ZendeNex
         {
             Verify(fn, msg);
             // Abort is called after a failed verification.
-            if (TestItem.Ic == false)
+            if (TestItem.Verified == false)
                 Abort();
         }
 
@@ -481,12 +481,12 @@ div.LogClass .green {
 
 
     /// <summary>
-    /// Ic holds the latest verification outcome; VerFnStr holds predicate source that is used once,
-    /// by the next verification.
+    /// Verified holds the latest verification outcome; VerFnStr holds predicate source that is used
+    /// once, by the next verification.
     /// </summary>
     public sealed class UnitTestItem
     {
-        public bool Ic;
+        public bool Verified;
         public string Name;
         public int Num;
         public int TotalInSet;
