@@ -63,7 +63,7 @@ namespace Torrador
                 double pctDone = 1;
                 foreach (string line in lines)
                 {
-                    string last = (string)line.CharAt(line.Length-1);
+                    string last = line.CharAt(line.Length-1);
                     bool punct = ".!?:;".IndexOf(last) >= 0;
                     // Lines with no closing punctuation get a period; Trim drops the trailing
                     // spaces.
@@ -141,13 +141,12 @@ namespace Torrador
             opt.prefixAngle = 0;
 
             ctx.font = opt.fontSize + "px/" + opt.lineHeight + "px " + opt.fontFamily;
-            var wc = words.Count;
             ctx.save();
             ctx.translate(opt.cx, opt.cy);
             // After this rotation, a point at (0, -radius) lies at opt.angle on the circle.
             ctx.rotate(Trig.ToRadians(-opt.angle+90));
 
-            var wc2 = 0;
+            var wordsDone = 0;
             ctx.fillStyle = opt.textColor;
             ctx.shadowColor = opt.shadowColor;
             ctx.shadowBlur = 6;
@@ -182,15 +181,15 @@ namespace Torrador
                     endAngle -= pwid;
 
                     var pwidth = wel.Html(opt.prefix).GetWidth();
-                    var pratio = pwidth+6;
+                    var pboxWidth = pwidth+6;
                     var pheight = wel.GetHeight();
-                    pwid = pratio*360/(2*Math.PI*opt.radius);
+                    pwid = pboxWidth*360/(2*Math.PI*opt.radius);
 
                     ctx.save();
                     ctx.beginPath();
                     ctx.translate(0,-(int)opt.radius);
                     ctx.fillStyle = "green";
-                    ctx.rect(-3,-(pheight-6),pratio,pheight);
+                    ctx.rect(-3,-(pheight-6),pboxWidth,pheight);
                     ctx.fill();
                     ctx.fillStyle = opt.textColor;
                     ctx.fillText(opt.prefix, 0,0);
@@ -207,12 +206,9 @@ namespace Torrador
                     opt.prefixAngle = 0;
                 }
             };
-            int w_start;
             for (int w = 0; w < words.Count; w++)
             {
-            var nextWord = words[w];
-            var wordLetters = (nextWord);
-            w_start = w;
+            var wordLetters = words[w];
             var wordDegs = new List<double>();
             var degrees = 0d;
             
@@ -222,7 +218,7 @@ namespace Torrador
             
             for (var n = 0; n < wordLetters.Length; n++)
             {
-                        var letter = (string)wordLetters.CharAt(n);
+                        var letter = wordLetters.CharAt(n);
         
                         // A lone space in a span would collapse to zero width, so a non-breaking
                         // space is measured instead.
@@ -230,16 +226,16 @@ namespace Torrador
         
         
                 wel.Html(letterHtml);
-                int wrecw = wel.GetWidth();
+                int letterWidth = wel.GetWidth();
                 
-                wordDegs.Add(wrecw*360/(2*Math.PI*opt.radius));
+                wordDegs.Add(letterWidth*360/(2*Math.PI*opt.radius));
                 degrees += wordDegs[n];
             }
             // Stops before any letter of a word that would not fit. Only whole earlier words
             // count, and the angle goes back to the start for the next arc.
             if (endAngle-degrees-opt.prefixAngle-opt.rightAngle <= opt.pad)
             {
-                wc2 = w_start;
+                wordsDone = w;
                 endAngle = opt.stAngle;
                 ctx.restore();
                 break;
@@ -262,7 +258,7 @@ namespace Torrador
             };
             for (var n = 0; n < wordLetters.Length; n++)
             {
-                        var letter = (string)wordLetters.CharAt(n);
+                        var letter = wordLetters.CharAt(n);
                 ctx.save();
                 ctx.translate(0, -(int)opt.radius);
 
@@ -285,14 +281,14 @@ namespace Torrador
             }
             // The last letter has no following letter to trigger its redraw.
             shadowLetter(wordLetters.Length);
-            wc2 = w+1;
+            wordsDone = w+1;
             }
             // Restore the last saved state in order to leave our drawing context
             // the way we found it (optional, but good practice)
             ctx.restore();
             wel.Remove();
             opt.angle = endAngle;
-            return wc2;
+            return wordsDone;
         }
     }
 
