@@ -200,8 +200,7 @@ namespace Torrador
         /// </summary>
         public override jQueryObject Materialize()
         {
-            var x = this;
-            var type = x.Type;
+            var type = Type;
             // Null and empty both count as no fruit chosen yet. A non-empty Type is kept exactly
             // as it is, even one that is not a key of Fruits. In that case OnScreen is left
             // untouched and no background is set.
@@ -230,7 +229,7 @@ namespace Torrador
                 // Type is written back before styling so that every later Materialize call takes
                 // the non-empty branch. The item then keeps the same fruit and background instead
                 // of rolling a new one each time it is rendered.
-                x.Type = type;
+                Type = type;
                 // OnScreen can still be null on an item that was never styled. Creating it here
                 // lets the css assignment below go ahead, while an existing OnScreen object is
                 // reused.
@@ -251,7 +250,7 @@ namespace Torrador
             // Text is passed to Append as a string, so jQuery turns any markup in it into
             // elements, and plain text becomes a text node.
             var dom = jQuery.FromHtml("<div class='BucketInnerItem Fruit'/>")
-                .Append(x.Text);
+                .Append(Text);
             // The element is returned unattached, and the caller decides where it goes. Nothing in
             // this method applies OnScreen.css to it.
             return dom;
