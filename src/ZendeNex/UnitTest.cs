@@ -144,18 +144,18 @@ namespace ZendeNex
                 var msgFn = (Func<string>)(object)msg;
                 msg = msgFn();
             }
-            bool sv;
+            bool passed;
             try
             {
                 // The result is kept in TestItem.Verified for VerifyEx; a predicate that throws
                 // counts as failed.
-                sv = TestItem.Verified = fn();
+                passed = TestItem.Verified = fn();
             }
             catch
             {
-                sv = TestItem.Verified = false;
+                passed = TestItem.Verified = false;
             }
-            if (sv)
+            if (passed)
             {
                 msg = "<li class='passed result'><label>Passed</label> {0}</li>".Fmt(msg ?? "");
                 Passed++;
